@@ -29,21 +29,21 @@ public class RobotSpineAdapter : MonoBehaviour
         }
     }
 
-    [SerializeField] private Spine.Unity.SkeletonAnimation m_skeletonAnimation;
+    [SerializeField] private global::Spine.Unity.SkeletonAnimation m_skeletonAnimation;
 
-    [Spine.Unity.SpineAnimation] [SerializeField]
+    [global::Spine.Unity.SpineAnimation] [SerializeField]
     private string m_idleAnimation;
 
-    [Spine.Unity.SpineAnimation] [SerializeField]
+    [global::Spine.Unity.SpineAnimation] [SerializeField]
     private string m_walkAnimation;
 
-    [Spine.Unity.SpineAnimation] [SerializeField]
+    [global::Spine.Unity.SpineAnimation] [SerializeField]
     private string m_effectAnimation = "";
 
-    [Spine.Unity.SpineEvent] [SerializeField]
+    [global::Spine.Unity.SpineEvent] [SerializeField]
     private string m_eventName;
 
-    [Spine.Unity.SpineSkin] [SerializeField]
+    [global::Spine.Unity.SpineSkin] [SerializeField]
     private string m_friendlySkin;
     
     #endregion
@@ -146,7 +146,7 @@ public class RobotSpineAdapter : MonoBehaviour
     /// The named Spine event marks the end of the effect. Setting the state to None lets the next
     /// Idle or Moving update change the state again.
     /// </summary>
-    private void HandleEvent(TrackEntry trackEntry, Spine.Event e)
+    private void HandleEvent(TrackEntry trackEntry, global::Spine.Event e)
     {
         if(e.Data.Name == m_eventName)
         {

@@ -1,0 +1,10 @@
+namespace Player.Robots
+{
+    public enum RobotState
+    {
+        Idle,
+        Moving,
+        Effect,
+        None
+    }
+}

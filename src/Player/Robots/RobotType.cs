@@ -1,0 +1,9 @@
+namespace Player.Robots
+{
+    public enum RobotType
+    {
+        Jammer,
+        Drone,
+        Robot
+    }
+}

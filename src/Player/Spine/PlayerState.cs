@@ -1,0 +1,12 @@
+namespace Player.Spine
+{
+    public enum PlayerState
+    {
+        Idle,
+        Walking,
+        Jumping,
+        Falling,
+        Hacking,
+        None
+    }
+}

@@ -1,0 +1,179 @@
+// Stand-in for the Spine runtime (namespace Spine). It is not Spine: skeleton data is placeholder
+// art that holds each animation's duration and its keyed events; the animation state advances time,
+// queues entries and raises the keyed events. No bones are posed and nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Spine
+{
+    public class EventData
+    {
+        public EventData(string p_name)
+        {
+            Name = p_name;
+        }
+
+        public string Name { get; }
+    }
+
+    public class Event
+    {
+        public Event(float p_time, EventData p_data)
+        {
+            Time = p_time;
+            Data = p_data;
+        }
+
+        public float Time { get; }
+
+        public EventData Data { get; }
+    }
+
+    public class Animation
+    {
+        public Animation(string p_name, float p_duration, params Event[] p_events)
+        {
+            Name = p_name;
+            Duration = p_duration;
+            Events = p_events;
+        }
+
+        public string Name { get; }
+
+        public float Duration { get; }
+
+        internal Event[] Events { get; }
+    }
+
+    public class Skin
+    {
+        public Skin(string p_name)
+        {
+            Name = p_name;
+        }
+
+        public string Name { get; }
+    }
+
+    public class SkeletonData
+    {
+        public List<Animation> Animations { get; } = new List<Animation>();
+
+        public List<Skin> Skins { get; } = new List<Skin>();
+
+        internal Animation FindAnimation(string p_name)
+        {
+            return Animations.FirstOrDefault(p_animation => p_animation.Name == p_name)
+                   ?? throw new ArgumentException($"Animation not found: {p_name}");
+        }
+    }
+
+    public class Skeleton
+    {
+        private readonly SkeletonData m_data;
+
+        public Skeleton(SkeletonData p_data)
+        {
+            m_data = p_data;
+        }
+
+        public float ScaleX { get; set; } = 1;
+
+        public Skin Skin { get; private set; }
+
+        public void SetSkin(string p_skinName)
+        {
+            Skin = m_data.Skins.FirstOrDefault(p_skin => p_skin.Name == p_skinName)
+                   ?? throw new ArgumentException($"Skin not found: {p_skinName}");
+        }
+    }
+
+    public class TrackEntry
+    {
+        internal TrackEntry(Animation p_animation, bool p_loop)
+        {
+            Animation = p_animation;
+            Loop = p_loop;
+        }
+
+        public Animation Animation { get; }
+
+        public bool Loop { get; }
+
+        public float TrackTime { get; internal set; }
+    }
+
+    public delegate void TrackEntryEventDelegate(TrackEntry p_trackEntry, Event p_event);
+
+    /// <summary>
+    /// One track is enough for src/: a current entry and the entries queued after it.
+    /// </summary>
+    public class AnimationState
+    {
+        private readonly SkeletonData m_data;
+        private readonly Queue<TrackEntry> m_queue = new Queue<TrackEntry>();
+        private TrackEntry m_current;
+
+        public AnimationState(SkeletonData p_data)
+        {
+            m_data = p_data;
+        }
+
+        public event TrackEntryEventDelegate Event;
+
+        public TrackEntry GetCurrent(int p_trackIndex)
+        {
+            return m_current;
+        }
+
+        public TrackEntry SetAnimation(int p_trackIndex, string p_animationName, bool p_loop)
+        {
+            m_queue.Clear();
+            m_current = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
+            return m_current;
+        }
+
+        /// <summary>
+        /// The entry starts when the current one reaches its end.
+        /// </summary>
+        public TrackEntry AddAnimation(int p_trackIndex, string p_animationName, bool p_loop, float p_delay)
+        {
+            var entry = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
+            if (m_current == null)
+                m_current = entry;
+            else
+                m_queue.Enqueue(entry);
+            return entry;
+        }
+
+        /// <summary>
+        /// Advances the current entry and raises the events keyed in the time it passed; a looping
+        /// entry wraps, one that does not holds its last frame.
+        /// </summary>
+        public void Update(float p_delta)
+        {
+            var entry = m_current;
+            if (entry == null) return;
+            float from = entry.TrackTime, to = from + p_delta, duration = entry.Animation.Duration;
+            entry.TrackTime = to;
+            var passed = entry.Animation.Events.Where(p_event => Passed(p_event.Time, from, to, entry.Loop ? duration : 0)).ToList();
+            if (to >= duration && m_queue.Count > 0) m_current = m_queue.Dequeue();
+            foreach (var keyed in passed)
+            {
+                Event?.Invoke(entry, keyed);
+            }
+        }
+
+        private static bool Passed(float p_time, float p_from, float p_to, float p_loop)
+        {
+            if (p_loop <= 0) return p_time > p_from && p_time <= p_to;
+            for (var start = MathF.Floor(p_from / p_loop) * p_loop; start <= p_to; start += p_loop)
+            {
+                if (start + p_time > p_from && start + p_time <= p_to) return true;
+            }
+
+            return false;
+        }
+    }
+}
