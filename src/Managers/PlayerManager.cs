@@ -100,7 +100,7 @@ namespace Managers
         
         public static void AddControlledEntityToList(BaseRobot p_newEntity)
         {
-            if (m_instance.m_allPlayerControllableEntities.Count > m_instance.m_maxHacksAllowed)
+            if (m_instance.m_allPlayerControllableEntities.Count >= m_instance.m_maxHacksAllowed)
             {
                 return;
             }

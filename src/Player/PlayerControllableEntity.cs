@@ -117,9 +117,7 @@ namespace Player
 
         protected virtual void OnCollisionStay2D(Collision2D p_other)
         {
-            // Unlike the enter and exit handlers, this returns only when all three conditions
-            // hold.
-            if (!m_currentlyControlling && !m_isPlayer && Managers.UiManager.GetOnUi()) return;
+            if (!m_currentlyControlling && !m_isPlayer || Managers.UiManager.GetOnUi()) return;
             
             // Re-applied every contact frame so the entity attaches again once input stops while
             // still touching the platform.
@@ -155,8 +153,8 @@ namespace Player
 
 
         /// <summary>
-        /// Runs only on layer 12; after m_phasingTimer seconds the layer goes back to 9.
-        /// m_currentPhasingTimer is never reset here, so later phases end at once.
+        /// Runs only on layer 12; after m_phasingTimer seconds the layer goes back to 9 and the
+        /// timer starts over for the next phase.
         /// </summary>
         private void PhasingTimer()
         {
@@ -164,7 +162,10 @@ namespace Player
             if (m_currentPhasingTimer < m_phasingTimer) 
                 m_currentPhasingTimer += Time.deltaTime;
             else 
+            {
                 gameObject.layer = 9;
+                m_currentPhasingTimer = 0.0f;
+            }
         }
         protected virtual void BuildHorizontalMovement()
         {

@@ -194,29 +194,29 @@ namespace Player.Robots
                 case RobotType.Jammer:
                     // The first claim of each type opens the naming UI in place of adding the
                     // robot to control; later claims skip naming. The id is taken on every click,
-                    // so ids count clicks, not distinct robots.
+                    // before the robot is added, so ids count clicks, not distinct robots.
+                    ((JammerRobot) this).IncreaseCount();
                     if (!JammerRobot.Named)
                         UiManager.OpenNamingUi(m_robotType, this);
                     else
                         PlayerManager.AddControlledEntityToList(this);
 
-                    ((JammerRobot) this).IncreaseCount();
                     break;
 
                 case RobotType.Drone:
+                    ((MagneticDroneController) this).IncreaseCount();
                     if (!MagneticDroneController.Named)
                         UiManager.OpenNamingUi(m_robotType, this);
                     else
                         PlayerManager.AddControlledEntityToList(this);
-                    ((MagneticDroneController) this).IncreaseCount();
                     break;
 
                 case RobotType.Robot:
+                    ((Turret) this).IncreaseCount();
                     if (!Turret.Named)
                         UiManager.OpenNamingUi(m_robotType, this);
                     else
                         PlayerManager.AddControlledEntityToList(this);
-                    ((Turret) this).IncreaseCount();
                     break;
                 default:
                     // A RobotType value with no case here throws on click, so a new type needs its

@@ -19,13 +19,11 @@ public class RobotSpineAdapter : MonoBehaviour
         get { return m_robotState; }
         set
         {
-            // The animation swap runs before the new state is stored, so SwapAnimation still reads
-            // the old state and plays the animation for the state being left.
-            if(m_robotState != value)
-                SwapAnimation();
-            
+            // The new state is stored before the swap, as SwapAnimation plays the stored state.
+            if(m_robotState == value) return;
             
             m_robotState = value;
+            SwapAnimation();
         }
     }
 
