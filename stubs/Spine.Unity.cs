@@ -12,8 +12,6 @@ namespace Spine.Unity
 
         public string AnimationName;
 
-        public bool loop = true;
-
         public AnimationState AnimationState { get; private set; }
 
         public Skeleton skeleton { get; private set; }
@@ -24,7 +22,7 @@ namespace Spine.Unity
         {
             skeleton = new Skeleton(skeletonData);
             AnimationState = new AnimationState(skeletonData);
-            AnimationState.SetAnimation(0, AnimationName, loop);
+            AnimationState.SetAnimation(0, AnimationName, true);
         }
 
         private void Update()

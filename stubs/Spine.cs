@@ -101,7 +101,7 @@ namespace Spine
 
         public bool Loop { get; }
 
-        public float TrackTime { get; internal set; }
+        internal float TrackTime { get; set; }
     }
 
     public delegate void TrackEntryEventDelegate(TrackEntry p_trackEntry, Event p_event);
@@ -127,24 +127,22 @@ namespace Spine
             return m_current;
         }
 
-        public TrackEntry SetAnimation(int p_trackIndex, string p_animationName, bool p_loop)
+        public void SetAnimation(int p_trackIndex, string p_animationName, bool p_loop)
         {
             m_queue.Clear();
             m_current = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
-            return m_current;
         }
 
         /// <summary>
         /// The entry starts when the current one reaches its end.
         /// </summary>
-        public TrackEntry AddAnimation(int p_trackIndex, string p_animationName, bool p_loop, float p_delay)
+        public void AddAnimation(int p_trackIndex, string p_animationName, bool p_loop, float p_delay)
         {
             var entry = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
             if (m_current == null)
                 m_current = entry;
             else
                 m_queue.Enqueue(entry);
-            return entry;
         }
 
         /// <summary>

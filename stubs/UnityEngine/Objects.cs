@@ -68,8 +68,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object p_object)
         {
-            var gameObject = p_object as GameObject ?? ((Component) p_object).gameObject;
-            gameObject.m_kept = true;
+            ((GameObject) p_object).m_kept = true;
         }
     }
 
@@ -235,7 +234,7 @@ namespace UnityEngine
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Vector3 lossyScale => m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
+        internal Vector3 lossyScale => m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
 
         public Vector3 position
         {

@@ -106,8 +106,6 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Component
     {
-        private Vector3[] m_positions = Array.Empty<Vector3>();
-
         public Color startColor { get; set; } = Color.white;
 
         public Color endColor { get; set; } = Color.white;
@@ -116,14 +114,11 @@ namespace UnityEngine
 
         public Gradient colorGradient { get; set; } = new Gradient();
 
+        /// <summary>
+        /// Nothing is drawn, so the points are not kept.
+        /// </summary>
         public void SetPositions(Vector3[] p_positions)
         {
-            m_positions = (Vector3[]) p_positions.Clone();
-        }
-
-        public Vector3 GetPosition(int p_index)
-        {
-            return m_positions[p_index];
         }
     }
 

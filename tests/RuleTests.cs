@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Example;
+using Managers;
+using Player;
+using Player.Robots;
+using Player.Spine;
+using Player.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The rules, branches and error paths that the jobs rest on.
+    /// </summary>
+    public class RuleTests : LevelTest
+    {
+        #region Naming
+
+        [Fact]
+        public void Naming_ANameIsSetOnceAndRIsIgnoredOnTheDialog()
+        {
+            HackDrone();
+            NameManager.SetDroneName("Other");
+            Assert.Equal("Buzz", NameManager.GetDroneName());
+
+            var hero = Level.Find("Hero");
+            Play("disconnect", "click Jammer", "ui naming enter", "key r", "wait 1");
+            Assert.True(hero);
+        }
+
+        #endregion
+
+        #region Hacking
+
+        [Fact]
+        public void Hacking_ClicksAreIgnoredWhileARobotIsDrivenOrAHackPlays()
+        {
+            HackDrone();
+            Play("click Drone2");
+            Assert.False(Level.Find("NamingUi").activeSelf);
+            Assert.Single(Hacked());
+
+            Play("disconnect", "button Drone2 Add To Player Controlled Objects", "click Jammer");
+            Assert.True(PlayerManager.GetHacking());
+            Assert.False(Level.Find("NamingUi").activeSelf);
+        }
+
+        [Fact]
+        public void Hacking_ARobotAlreadyHackedIsNotAddedAgain()
+        {
+            HackDrone();
+            Play("disconnect", "click Drone");
+            Assert.Single(Hacked());
+            Assert.False(PlayerManager.GetHacking());
+        }
+
+        [Fact]
+        public void Hacking_AtTheLimitAFourthIsRefusedAndHoverStaysDark()
+        {
+            HackDrone();
+            Play("disconnect", "click Drone2", "wait 30", "click Jammer", "type Jam", "save", "wait 30", "disconnect");
+            Play("hover Turret");
+            Assert.Equal(0, Find<BaseRobot>("Turret").HoverEffect.emission.rateOverTime.constant);
+            Play("click Turret", "type Zap", "save", "wait 30");
+            Assert.Equal(new[] { "Drone", "Drone2", "Jammer" }, Hacked().ConvertAll(p_robot => p_robot.name));
+            Assert.Equal(13, Level.Find("Turret").layer);
+        }
+
+        #endregion
+
+        #region Riding, Jamming, Drone And Turret
+
+        [Fact]
+        public void Riding_AnIdleRobotDoesNotRideAHackedRobot()
+        {
+            HackDrone();
+            Play("down 15", "right 50", "wait 5");
+            Assert.Null(Level.Find("Drone2").transform.parent);
+        }
+
+        [Fact]
+        public void Jamming_ADyingJammerFreesWhatItJammed()
+        {
+            Play("right 60");
+            HackDrone();
+            Play("right 90");
+            Assert.True(Find<BaseRobot>("Drone").Jammed);
+            Find<DeathController>("Jammer").DestroyEntity();
+            Assert.False(Find<BaseRobot>("Drone").Jammed);
+            Assert.False(GateJammed());
+        }
+
+        [Fact]
+        public void Drone_FireOverNothingLiftsNothingAndADyingDroneLetsGo()
+        {
+            var box = Find<AttractionController>("Box");
+            HackDrone();
+            Play("left 40", "fire");
+            Assert.Equal(10, box.gameObject.layer);
+            Play("right 40", "fire");
+            Assert.Equal(11, box.gameObject.layer);
+
+            Find<DeathController>("Drone").DestroyEntity();
+            Assert.False((bool) Level.Get(box, "m_attraction"));
+            Assert.Equal(1, box.Rigidbody.gravityScale);
+            Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
+        }
+
+        [Fact]
+        public void Turret_ADrivenTurretWithNoHorizontalInputHitsNothing()
+        {
+            Play("right 100", "click Turret", "type Zap", "save", "wait 30", "left 34", "fire");
+            Assert.NotNull(Level.Find("Jammer"));
+        }
+
+        #endregion
+
+        #region Error Paths
+
+        [Fact]
+        public void ErrorPaths_AnUnknownRobotTypeThrowsBeforeAnythingChanges()
+        {
+            var standard = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Play("click Drone");
+                typeof(NamingUiController).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<NamingUiController>("NamingUi"), (RobotType) 3);
+                Play("save");
+                typeof(BaseRobot).GetField("m_robotType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<BaseRobot>("Drone2"), (RobotType) 3);
+                Play("click Drone2");
+            }
+            finally
+            {
+                Console.SetOut(standard);
+            }
+
+            Assert.Equal(2, output.ToString().Split("ArgumentOutOfRangeException").Length - 1);
+            Assert.Empty(Hacked());
+            Assert.True(Level.Find("NamingUi").activeSelf);
+            Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
+        }
+
+        #endregion
+    }
+}
