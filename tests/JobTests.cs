@@ -253,7 +253,7 @@ namespace Game.Tests
             Assert.Equal(-1, Skeleton("Drone").ScaleX);
             Play("fire");
             Assert.Equal("effect", Animation("Drone"));
-            Play("wait 30");
+            Assert.Contains("Event Fired", Output("wait 30"));
             Assert.Equal(RobotState.Idle, Find<RobotSpineAdapter>("Drone").State);
             Assert.Equal("idle", Animation("Drone"));
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Example;
 using Managers;
 using Player;
@@ -25,6 +27,26 @@ namespace Game.Tests
         protected static void Play(params string[] p_commands)
         {
             foreach (var command in p_commands) Program.Execute(command);
+        }
+
+        /// <summary>
+        /// What the game writes to the console while the commands run.
+        /// </summary>
+        protected static string Output(params string[] p_commands)
+        {
+            var standard = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Play(p_commands);
+            }
+            finally
+            {
+                Console.SetOut(standard);
+            }
+
+            return output.ToString();
         }
 
         /// <summary>

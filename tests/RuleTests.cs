@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using Example;
 using Managers;
@@ -122,23 +120,11 @@ namespace Game.Tests
         [Fact]
         public void ErrorPaths_AnUnknownRobotTypeThrowsBeforeAnythingChanges()
         {
-            var standard = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                Play("click Drone");
-                typeof(NamingUiController).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<NamingUiController>("NamingUi"), (RobotType) 3);
-                Play("save");
-                typeof(BaseRobot).GetField("m_robotType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<BaseRobot>("Drone2"), (RobotType) 3);
-                Play("click Drone2");
-            }
-            finally
-            {
-                Console.SetOut(standard);
-            }
-
-            Assert.Equal(2, output.ToString().Split("ArgumentOutOfRangeException").Length - 1);
+            Play("click Drone");
+            typeof(NamingUiController).GetField("m_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<NamingUiController>("NamingUi"), (RobotType) 3);
+            typeof(BaseRobot).GetField("m_robotType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Find<BaseRobot>("Drone2"), (RobotType) 3);
+            var output = Output("save", "click Drone2");
+            Assert.Equal(2, output.Split("ArgumentOutOfRangeException").Length - 1);
             Assert.Empty(Hacked());
             Assert.True(Level.Find("NamingUi").activeSelf);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
