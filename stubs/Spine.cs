@@ -25,7 +25,7 @@ namespace Spine
             Data = p_data;
         }
 
-        public float Time { get; }
+        internal float Time { get; }
 
         public EventData Data { get; }
     }
@@ -41,7 +41,7 @@ namespace Spine
 
         public string Name { get; }
 
-        public float Duration { get; }
+        internal float Duration { get; }
 
         internal Event[] Events { get; }
     }
@@ -99,7 +99,7 @@ namespace Spine
 
         public Animation Animation { get; }
 
-        public bool Loop { get; }
+        internal bool Loop { get; }
 
         internal float TrackTime { get; set; }
     }

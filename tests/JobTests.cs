@@ -69,12 +69,12 @@ namespace Game.Tests
         public void J5_FirstHackOfATypeIsNamedAndLaterOnesAreAdded()
         {
             Play("click Drone");
-            Assert.True(Level.Find("NamingUi").activeSelf);
+            Assert.True(Level.Find("NamingUi").activeInHierarchy);
             Play("type Buzz", "save");
             var drone = Find<BaseRobot>("Drone");
             Assert.Equal("Buzz", NameManager.GetDroneName());
             Assert.Equal("Buzz  0", drone.RobotName.text);
-            Assert.True(drone.RobotName.gameObject.activeSelf);
+            Assert.True(drone.RobotName.gameObject.activeInHierarchy);
             Assert.Equal(10, drone.gameObject.layer);
             Assert.Equal("friendly", Skeleton("Drone").Skin.Name);
             Assert.Equal("Hack", Sound<PlayerManager>());
@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.False(PlayerManager.GetHacking());
 
             Play("disconnect", "click Drone2");
-            Assert.False(Level.Find("NamingUi").activeSelf);
+            Assert.False(Level.Find("NamingUi").activeInHierarchy);
             Assert.Equal("Buzz  1", Find<BaseRobot>("Drone2").RobotName.text);
             Assert.Equal(2, Hacked().Count);
         }
@@ -94,7 +94,7 @@ namespace Game.Tests
         public void J6_CancelNamesAndAddsNothing()
         {
             Play("click Drone", "type Buzz", "cancel");
-            Assert.False(Level.Find("NamingUi").activeSelf);
+            Assert.False(Level.Find("NamingUi").activeInHierarchy);
             Assert.Equal("", NameManager.GetDroneName());
             Assert.Empty(Hacked());
             Assert.Equal(13, Level.Find("Drone").layer);
@@ -112,7 +112,7 @@ namespace Game.Tests
             Play("up 80");
             Assert.True(Find<LineRenderer>("DroneLink").startColor.a < alpha);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
-            Assert.False(Level.Find("DroneLink").activeSelf);
+            Assert.False(Level.Find("DroneLink").activeInHierarchy);
         }
 
         [Fact]
@@ -126,7 +126,7 @@ namespace Game.Tests
             Assert.Equal("Buzz 0", ((TextMeshProUGUI) Level.Get(Find<RobotSelectionDisplay>("PhoneButton1"), "name")).text);
             Assert.Equal("4", texts.text);
             Assert.Equal(Color.Lerp(Color.blue, Color.red, Find<BaseRobot>("Drone").TrueDistanceToPlayer / 8).r, texts.color.r, 3);
-            Assert.False(Level.Find("PhoneButton2").activeSelf);
+            Assert.False(Level.Find("PhoneButton2").activeInHierarchy);
 
             Play("ui phone enter", "wait 30");
             Assert.InRange(Level.Find("Phone").transform.localPosition.y, -0.1f, 0);
@@ -196,7 +196,7 @@ namespace Game.Tests
             Play("up 10", "right 200", "down 50", "wait 120");
             Assert.Null(Level.Find("Drone"));
             Assert.Empty(Hacked());
-            Assert.False(Level.Find("PhoneButton1").activeSelf);
+            Assert.False(Level.Find("PhoneButton1").activeInHierarchy);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
             Assert.Equal("TurretEffect", Find<AudioSource>("Turret").lastPlayed.name);
         }

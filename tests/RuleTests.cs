@@ -37,12 +37,12 @@ namespace Game.Tests
         {
             HackDrone();
             Play("click Drone2");
-            Assert.False(Level.Find("NamingUi").activeSelf);
+            Assert.False(Level.Find("NamingUi").activeInHierarchy);
             Assert.Single(Hacked());
 
             Play("disconnect", "button Drone2 Add To Player Controlled Objects", "click Jammer");
             Assert.True(PlayerManager.GetHacking());
-            Assert.False(Level.Find("NamingUi").activeSelf);
+            Assert.False(Level.Find("NamingUi").activeInHierarchy);
         }
 
         [Fact]
@@ -126,7 +126,7 @@ namespace Game.Tests
             var output = Output("save", "click Drone2");
             Assert.Equal(2, output.Split("ArgumentOutOfRangeException").Length - 1);
             Assert.Empty(Hacked());
-            Assert.True(Level.Find("NamingUi").activeSelf);
+            Assert.True(Level.Find("NamingUi").activeInHierarchy);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
         }
 

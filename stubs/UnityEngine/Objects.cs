@@ -95,7 +95,7 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool activeSelf => m_activeSelf;
+        internal bool activeSelf => m_activeSelf;
 
         public bool activeInHierarchy => m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 

@@ -44,7 +44,7 @@ namespace UnityEngine
         /// <summary>
         /// The nearest body up the parents.
         /// </summary>
-        public Rigidbody2D attachedRigidbody
+        internal Rigidbody2D attachedRigidbody
         {
             get
             {
