@@ -16,7 +16,7 @@ namespace UnityEngine
         private const BindingFlags c_members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         private static readonly List<GameObject> m_objects = new List<GameObject>();
-        private static readonly List<Object> m_destroyQueue = new List<Object>();
+        private static readonly List<GameObject> m_destroyQueue = new List<GameObject>();
         private static readonly List<(MonoBehaviour, IEnumerator)> m_coroutines = new List<(MonoBehaviour, IEnumerator)>();
         private static readonly Dictionary<int, (string, Action)> m_scenes = new Dictionary<int, (string, Action)>();
         private static (int, AsyncOperation)? m_pendingLoad;
@@ -82,26 +82,19 @@ namespace UnityEngine
             m_objects.Add(p_gameObject);
         }
 
-        internal static void QueueDestroy(Object p_object)
+        internal static void QueueDestroy(GameObject p_gameObject)
         {
-            m_destroyQueue.Add(p_object);
+            m_destroyQueue.Add(p_gameObject);
         }
 
-        private static void DestroyNow(Object p_object)
+        private static void DestroyNow(GameObject p_gameObject)
         {
-            if (p_object.m_destroyed) return;
-            p_object.m_destroyed = true;
-            if (p_object is Component component)
-            {
-                if (component is Transform) DestroyNow(component.gameObject);
-                return;
-            }
-
-            var gameObject = (GameObject) p_object;
-            foreach (var child in gameObject.transform.Children.ToList()) DestroyNow(child.gameObject);
-            foreach (var each in gameObject.Components) each.m_destroyed = true;
-            gameObject.transform.parent = null;
-            m_objects.Remove(gameObject);
+            if (p_gameObject.m_destroyed) return;
+            p_gameObject.m_destroyed = true;
+            foreach (var child in p_gameObject.transform.Children.ToList()) DestroyNow(child.gameObject);
+            foreach (var each in p_gameObject.Components) each.m_destroyed = true;
+            p_gameObject.transform.parent = null;
+            m_objects.Remove(p_gameObject);
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace UnityEngine
             a = p_a;
         }
 
-        public static Color white => new Color(1, 1, 1);
+        internal static Color white => new Color(1, 1, 1);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);

@@ -59,11 +59,12 @@ namespace UnityEngine
         #endregion
 
         /// <summary>
-        /// Destruction happens at the end of the frame; a GameObject goes with its children.
+        /// Destruction happens at the end of the frame; a GameObject goes with its children. The
+        /// scripts destroy only GameObjects.
         /// </summary>
         public static void Destroy(Object p_object)
         {
-            Host.QueueDestroy(p_object);
+            Host.QueueDestroy((GameObject) p_object);
         }
 
         public static void DontDestroyOnLoad(Object p_object)
