@@ -26,7 +26,7 @@ namespace Example
 
         /// <summary>
         /// Enters play mode with build index 0 "Level" and 1 "Level 2" (what the exit gate loads),
-        /// and loads the first.
+        /// loads the first and runs its first frame with no input, as entering play mode does.
         /// </summary>
         public static void Boot()
         {
@@ -34,6 +34,7 @@ namespace Example
             Host.RegisterScene(0, "Level", Build);
             Host.RegisterScene(1, "Level 2", Build);
             Host.LoadScene(0);
+            Host.RunFrame();
         }
 
         #region Fields

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Com.LuisPedroFonseca.ProCamera2D;
 using Managers;
 using Player;
 using Player.Robots;
@@ -148,6 +149,7 @@ namespace Example
                 if (gameObject.transform.parent != null) line += $" on {gameObject.transform.parent.name}";
                 if (gameObject.GetComponent<PlayerControllableEntity>() is { } entity) line += Describe(entity);
                 if (gameObject.GetComponent<TMP_Text>() is { } text && text.text.Length > 0) line += $" text \"{text.text}\"";
+                if (gameObject.GetComponent<RobotLink>() is { } link) line += $" link alpha {((LineRenderer) Level.Get(link, "m_lineRenderer")).startColor.a:0.00}";
                 Console.WriteLine(line);
             }
 
@@ -167,7 +169,7 @@ namespace Example
             Console.WriteLine($"controlled: {PlayerManager.CurrentlyControlledEntity?.name}, hacking: {PlayerManager.GetHacking()}, " +
                               $"on ui: {UiManager.GetOnUi()}, on phone: {UiManager.OnPhoneUi}, gate jammed: " +
                               $"{Level.Find("Gate")?.GetComponent<ExitGate>() is { } gate && (bool) Level.Get(gate, "m_jammed")}, " +
-                              $"sounds: {string.Join(" / ", sounds)}");
+                              $"sounds: {string.Join(" / ", sounds)}, pointer influence: {Level.Find("Camera").GetComponent<ProCamera2DPointerInfluence>().enabled}");
         }
 
         private static string Describe(PlayerControllableEntity p_entity)
@@ -177,11 +179,13 @@ namespace Example
             if (p_entity is BaseRobot robot)
             {
                 line += (robot.Jammed ? " jammed" : "") + (robot.Friendly ? " friendly" : " hostile");
-                line += $" label \"{robot.RobotName.text}\" clip {robot.AudioSource.lastPlayed?.name ?? "-"}";
+                line += $" label \"{robot.RobotName.text}\" clip {robot.AudioSource.lastPlayed?.name ?? "-"} hover {robot.HoverEffect.emission.rateOverTime.constant}";
             }
 
+            if (p_entity is Turret turret) line += $" looks {Level.Get(turret, "m_aiDirection")}";
+
             if (p_entity is SpinePlayerController hero) line += $" state {hero.State}";
-            return line + $" animation {skeleton.AnimationState.GetCurrent(0).Animation.Name} skin {skeleton.Skeleton.Skin?.Name ?? "-"}";
+            return line + $" animation {skeleton.AnimationState.GetCurrent(0).Animation.Name} skin {skeleton.Skeleton.Skin?.Name ?? "-"} facing {skeleton.Skeleton.ScaleX}";
         }
 
         #endregion

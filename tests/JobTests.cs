@@ -277,6 +277,8 @@ namespace Game.Tests
             Play("button Drone Add To Player Controlled Objects");
             Assert.Single(Hacked());
             Assert.Equal(10, Level.Find("Drone").layer);
+            Assert.True(PlayerManager.GetHacking());
+            Assert.Equal("hack", Animation("Hero"));
             Play("button Drone Set To Current Controlled Object");
             Assert.Same(Find<BaseRobot>("Drone"), PlayerManager.CurrentlyControlledEntity);
         }
