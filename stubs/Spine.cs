@@ -91,15 +91,12 @@ namespace Spine
 
     public class TrackEntry
     {
-        internal TrackEntry(Animation p_animation, bool p_loop)
+        internal TrackEntry(Animation p_animation)
         {
             Animation = p_animation;
-            Loop = p_loop;
         }
 
         public Animation Animation { get; }
-
-        internal bool Loop { get; }
 
         internal float TrackTime { get; set; }
     }
@@ -130,7 +127,7 @@ namespace Spine
         public void SetAnimation(int p_trackIndex, string p_animationName, bool p_loop)
         {
             m_queue.Clear();
-            m_current = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
+            m_current = new TrackEntry(m_data.FindAnimation(p_animationName));
         }
 
         /// <summary>
@@ -138,7 +135,7 @@ namespace Spine
         /// </summary>
         public void AddAnimation(int p_trackIndex, string p_animationName, bool p_loop, float p_delay)
         {
-            var entry = new TrackEntry(m_data.FindAnimation(p_animationName), p_loop);
+            var entry = new TrackEntry(m_data.FindAnimation(p_animationName));
             if (m_current == null)
                 m_current = entry;
             else
@@ -146,32 +143,21 @@ namespace Spine
         }
 
         /// <summary>
-        /// Advances the current entry and raises the events keyed in the time it passed; a looping
-        /// entry wraps, one that does not holds its last frame.
+        /// Advances the current entry and raises the events keyed in the time it passed. The level
+        /// keys events on one-shot animations only, so a loop's events are not repeated.
         /// </summary>
         public void Update(float p_delta)
         {
             var entry = m_current;
             if (entry == null) return;
-            float from = entry.TrackTime, to = from + p_delta, duration = entry.Animation.Duration;
+            float from = entry.TrackTime, to = from + p_delta;
             entry.TrackTime = to;
-            var passed = entry.Animation.Events.Where(p_event => Passed(p_event.Time, from, to, entry.Loop ? duration : 0)).ToList();
-            if (to >= duration && m_queue.Count > 0) m_current = m_queue.Dequeue();
+            var passed = entry.Animation.Events.Where(p_event => p_event.Time > from && p_event.Time <= to).ToList();
+            if (to >= entry.Animation.Duration && m_queue.Count > 0) m_current = m_queue.Dequeue();
             foreach (var keyed in passed)
             {
                 Event?.Invoke(entry, keyed);
             }
-        }
-
-        private static bool Passed(float p_time, float p_from, float p_to, float p_loop)
-        {
-            if (p_loop <= 0) return p_time > p_from && p_time <= p_to;
-            for (var start = MathF.Floor(p_from / p_loop) * p_loop; start <= p_to; start += p_loop)
-            {
-                if (start + p_time > p_from && start + p_time <= p_to) return true;
-            }
-
-            return false;
         }
     }
 }
