@@ -108,9 +108,11 @@ namespace Game.Tests
             Play("up 10");
             Assert.True(drone.transform.position.y > 3.5f);
             var alpha = Find<LineRenderer>("DroneLink").startColor.a;
+            var material = Find<LineRenderer>("DroneLink").material;
             Assert.Equal(1 - drone.DistanceToPlayer / drone.MaximumDistance, alpha, 3);
             Play("up 80");
             Assert.True(Find<LineRenderer>("DroneLink").startColor.a < alpha);
+            Assert.Same(material, Find<LineRenderer>("DroneLink").material);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
             Assert.False(Level.Find("DroneLink").activeInHierarchy);
         }

@@ -57,6 +57,7 @@ namespace Game.Tests
         [Fact]
         public void Hacking_AtTheLimitAFourthIsRefusedAndHoverStaysDark()
         {
+            Play("right 100");
             HackDrone();
             Play("disconnect", "click Drone2", "wait 30", "click Jammer", "type Jam", "save", "wait 30", "disconnect");
             Play("hover Turret");
@@ -64,6 +65,8 @@ namespace Game.Tests
             Play("click Turret", "type Zap", "save", "wait 30");
             Assert.Equal(new[] { "Drone", "Drone2", "Jammer" }, Hacked().ConvertAll(p_robot => p_robot.name));
             Assert.Equal(13, Level.Find("Turret").layer);
+            Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
+            Assert.False(Turret.Named);
         }
 
         #endregion
@@ -103,14 +106,26 @@ namespace Game.Tests
             Find<DeathController>("Drone").DestroyEntity();
             Assert.False((bool) Level.Get(box, "m_attraction"));
             Assert.Equal(1, box.Rigidbody.gravityScale);
+            Assert.Equal(10, box.gameObject.layer);
+            Assert.False(box.Rigidbody.isKinematic);
             Assert.IsType<SpinePlayerController>(PlayerManager.CurrentlyControlledEntity);
         }
 
         [Fact]
-        public void Turret_ADrivenTurretWithNoHorizontalInputHitsNothing()
+        public void Turret_ADrivenTurretWithNoHorizontalInputFiresTheWayItLastFaced()
         {
             Play("right 100", "click Turret", "type Zap", "save", "wait 30", "left 34", "fire");
+            Assert.Null(Level.Find("Jammer"));
+        }
+
+        [Fact]
+        public void Turret_AHostileTurretJammedByAFriendlyJammerNeitherTurnsNorShoots()
+        {
+            Play("right 60", "click Jammer", "type Jam", "save", "wait 140", "right 55");
+            Assert.True(Find<BaseRobot>("Turret").Jammed);
+            Play("wait 100");
             Assert.NotNull(Level.Find("Jammer"));
+            Assert.Equal(1, Level.Get(Find<Turret>("Turret"), "m_aiDirection"));
         }
 
         #endregion

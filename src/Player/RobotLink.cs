@@ -15,6 +15,7 @@ namespace Player
         void Awake()
         {
             m_points = new []{new Vector3(), new Vector3()};
+            m_lineRenderer.material = new Material(Shader.Find("Sprites/Default"));
         }
 
         void Start()
@@ -34,9 +35,6 @@ namespace Player
         {
             Color color = m_lineRenderer.startColor;
             color.a = p_alpha;
-            // A new material is created on every call, so calling this each frame allocates
-            // repeatedly.
-            m_lineRenderer.material = new Material(Shader.Find("Sprites/Default"));
             m_lineRenderer.startColor = color;
             m_lineRenderer.endColor = color;
             Gradient gradient = m_lineRenderer.colorGradient;

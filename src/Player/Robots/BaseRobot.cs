@@ -166,7 +166,7 @@ namespace Player.Robots
         /// <summary>
         /// Drone and turret override this update, so the early return here guards the base robot
         /// and the jammer. Turret calls base.Update every frame, so its AI still runs while this
-        /// returns early.
+        /// returns early, unless the turret is jammed.
         /// </summary>
         protected override void Update()
         {
@@ -181,12 +181,12 @@ namespace Player.Robots
         }
 
         /// <summary>
-        /// Clicking claims a robot only while the player body itself is controlled; no robot can be
-        /// claimed from another robot.
+        /// Clicking claims a robot only while the player body itself is controlled and another hack
+        /// fits; no robot can be claimed from another robot.
         /// </summary>
         protected void OnMouseDown()
         {
-            if (PlayerManager.GetHacking() || PlayerManager.CurrentlyControlledEntity != PlayerManager.PlayerController)
+            if (PlayerManager.GetHacking() || PlayerManager.CurrentlyControlledEntity != PlayerManager.PlayerController || !PlayerManager.CheckControlledCount())
                 return;
             
             switch (m_robotType)

@@ -146,10 +146,12 @@ namespace Player.Robots
         public override void DeathEffect()
         {
             Debug.Log("Death Triggered");
-            // A held object is let go before control passes back, but its layer and kinematic flag
-            // stay as they were while held.
+            // A held object is dropped, as Fire1 drops it, before control passes back.
             if (m_attractedObject != null)
-                m_attractedObject.SetAttraction(false, null);
+            {
+                TriggerDetachment();
+                m_attracting = false;
+            }
             base.DeathEffect();
         }
 

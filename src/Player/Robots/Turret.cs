@@ -64,8 +64,10 @@ namespace Player.Robots
             // jammed or uncontrolled turret.
             DrawRange();
 
-            // A friendly turret fires only under player control; a hostile one patrols and shoots
-            // things on its own.
+            // A jammed turret neither fires nor patrols. A friendly turret fires only under player
+            // control; a hostile one patrols and shoots things on its own.
+            if (m_jammed) return;
+
             if (m_friendly)
             {
                 if (!m_currentlyControlling) return;
@@ -88,9 +90,9 @@ namespace Player.Robots
 
         private void FlipShootingDirection()
         {
-            // With no horizontal input the direction is 0, so a shot cast then has zero length in
-            // x and cannot hit anything.
-            m_shootDirection = m_direction.x;
+            // With no horizontal input the last direction is kept, so the turret fires the way it
+            // last faced.
+            if (m_direction.x != 0) m_shootDirection = m_direction.x;
         }
         private void Fire()
         {
@@ -102,10 +104,8 @@ namespace Player.Robots
 
         private void FireBeam()
         {
-            // The debug ray uses the current input direction while the cast uses the stored shoot
-            // direction, so the two can differ.
             Debug.DrawRay((Vector2) transform.position + m_shootOffset,
-                Vector2.right * (m_direction.x * m_turretRange), Color.cyan, 50);
+                Vector2.right * (m_shootDirection * m_turretRange), Color.cyan, 50);
             var targetsLayer = LayerMask.GetMask("EnemyInteractables");
 
             var result = Physics2D.Raycast(transform.position + (Vector3) m_shootOffset,
@@ -199,9 +199,9 @@ namespace Player.Robots
 
         private void DrawRange()
         {
-            // The line follows the input direction when friendly and the patrol direction when
-            // not; a zero input gives a line of zero length.
-            var l_linePos = m_friendly ? m_direction.x : m_aiDirection;
+            // The line follows the shooting direction when friendly and the patrol direction when
+            // not.
+            var l_linePos = m_friendly ? m_shootDirection : m_aiDirection;
             
             Vector3[] l_rangeLine =
             {

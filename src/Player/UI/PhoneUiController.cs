@@ -55,10 +55,8 @@ namespace Player.UI
 
         private void EaseUi()
         {   
-            // Distances use world y against local-space targets, so easing only settles correctly
-            // when the parent sits at world y 0.
-            var distanceY = Mathf.Abs(transform.position.y - m_destinationY);
-            var distanceCurrent = Mathf.Abs(transform.position.y - m_defaultY);
+            var distanceY = Mathf.Abs(transform.localPosition.y - m_destinationY);
+            var distanceCurrent = Mathf.Abs(transform.localPosition.y - m_defaultY);
             if (m_startLerp && distanceY > m_marginOfError)
             {
                 // Lerp by deltaTime times speed gives exponential approach; the margin stops it,

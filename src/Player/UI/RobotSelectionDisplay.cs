@@ -57,13 +57,15 @@ namespace Player.UI
         void UpdateColor()
         {
             // Blue at the robot, red at MaximumDistance; e.g. 5 of 10 gives the midpoint colour,
-            // and values past 1 are clamped by Color.Lerp.
+            // and values past 1 are clamped by Color.Lerp. A button with no data keeps its colour.
+            if (m_robotData == null) return;
             float t = m_robotData.BaseRobot.TrueDistanceToPlayer / m_robotData.BaseRobot.MaximumDistance;
             distance.color = Color.Lerp(Color.blue, Color.red, t);
         }
 
         public void UpdateCurrentRobot()
         {
+            if (m_robotData == null) return;
             Managers.PlayerManager.UpdateControlledEntity(m_robotData.BaseRobot);
             Managers.UiManager.PlayConnectSound();
         }
